@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder machine; Process does nothing and no events are subscribed.
+/// </summary>
+public class Generator : BaseSignalMachine
+{
+    public override void Process()
+    {
+    }
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using System.Linq;
+
+/// <summary>
+/// Mixes linked inputs into one combined shape such as ORANGE or WHITE.
+/// </summary>
+public class Summer : BaseSignalMachine
+{
+    public override void Process()
+    {
+        var conns = GetInputConnections();
+        // Fewer than two input connections clears the output to INVALID, unlike Composer.
+        if (conns.Length > 1)
+        {
+            var signals = conns.Where(conn => conn.link != null).Select(conn => conn.link.owner.signal).ToArray();
+            this.signal = Signal.SumSignal(signals);
+        } else {
+            this.signal = new Signal(SignalShape.INVALID);
+        }
+    }
+
+    void Start()
+    {
+        GridManager.onPlacement += Process;
+        ConnectionManager.onConnection += Process;
+    }
+
+    void Update()
+    {
+
+    }
+}

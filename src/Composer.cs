@@ -13,7 +13,7 @@ public class Composer : BaseSignalMachine
         if (conns.Length > 1)
         {
             // Unlinked connections are skipped, so the average only counts linked inputs.
-            var signals = conns.Where(conn => conn.link != null).Select(conn => conn.link.owner.signal).ToArray();
+            var signals = conns.Where(conn => conn.link != null).Select(conn => ((BaseSignalMachine)conn.link.owner).signal).ToArray();
             this.signal = Signal.ComposeSignal(signals);
         }
     }

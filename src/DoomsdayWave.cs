@@ -12,7 +12,7 @@ public class DoomsdayWave : BaseSignalMachine
         // Only the first input connection is read; an empty connection array throws.
         var conn = GetInputConnections()[0];
         if (conn.link != null) {
-            var sig = conn.link.owner.signal;
+            var sig = ((BaseSignalMachine)conn.link.owner).signal;
             // INVALID or empty signals are ignored, so the previous valid signal stays.
             if (sig.Shape.Length > 0 && sig.Shape[0] != SignalShape.INVALID) {
                 this.signal = sig;

@@ -12,7 +12,7 @@ public class Summer : BaseSignalMachine
         // Fewer than two input connections clears the output to INVALID, unlike Composer.
         if (conns.Length > 1)
         {
-            var signals = conns.Where(conn => conn.link != null).Select(conn => conn.link.owner.signal).ToArray();
+            var signals = conns.Where(conn => conn.link != null).Select(conn => ((BaseSignalMachine)conn.link.owner).signal).ToArray();
             this.signal = Signal.SumSignal(signals);
         } else {
             this.signal = new Signal(SignalShape.INVALID);

@@ -76,8 +76,9 @@ public class Connection
             {
                 var signal = ((BaseSignalMachine)output.owner).signal;
                 // An output counts only if its signal is non-null and non-empty and its first
-                // shape is not BLACK. Other outputs are skipped even when open inputs exist.
-                if (signal != null && signal.Shape.Length > 0 && signal.Shape[0] != SignalShape.BLACK)
+                // shape is neither BLACK nor INVALID. Other outputs are skipped even when open
+                // inputs exist.
+                if (signal != null && signal.Shape.Length > 0 && signal.Shape[0] != SignalShape.BLACK && signal.Shape[0] != SignalShape.INVALID)
                 {
                     foreach (Connection input in inputs)
                     {

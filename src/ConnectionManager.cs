@@ -119,11 +119,12 @@ public class ConnectionManager : MonoBehaviour {
 
             // The selected output to the clicked input is tried first. The reverse runs only if
             // that fails.
-            if (Connection.Link(siOptions, oOptions) || Connection.Link(iOptions, soOptions))
+            bool selectedOutputLinked = Connection.Link(siOptions, oOptions);
+            if (selectedOutputLinked || Connection.Link(iOptions, soOptions))
             {
-                // The line always goes from the selected slot to the clicked one, whichever way
-                // the link went. Its colour comes from the selected slot's machine.
-                connectionLines.Add(new ConnectionLine(selectedSlot, slot));
+                // The line goes from the slot whose output was linked to the other one, so its
+                // colour comes from the machine that sends the signal.
+                connectionLines.Add(selectedOutputLinked ? new ConnectionLine(selectedSlot, slot) : new ConnectionLine(slot, selectedSlot));
                 onConnection();
             }
 

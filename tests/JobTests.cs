@@ -99,6 +99,27 @@ public class JobTests
         Assert.Contains("indicators 0", screen);
     }
 
+    [Fact]
+    public void WiringFromTheInputsSideDrawsTheLineFromTheOutput()
+    {
+        string screen = null;
+        var log = Logged(() => screen = NewGame("store signal 0", "click 6 0", "store signal 4", "click 7 0", "click 7 0", "press Connect", "click 6 0"));
+        Assert.DoesNotContain("Exception", log);
+        Assert.Contains("wire 6,0 -> 7,0 RED", screen);
+        Assert.Contains("indicators 0", screen);
+        Assert.Contains("machine 7,0 Summer INVALID", screen);
+    }
+
+    [Fact]
+    public void WiringPassesOverAMachineWithNoValidMix()
+    {
+        var log = Logged(() => NewGame("store signal 0", "click 6 0", "store signal 4", "click 7 0", "click 6 0", "press Connect", "click 7 0",
+            "click 7 0", "press Connect", "click 10 0"));
+        Assert.DoesNotContain("Exception", log);
+        Assert.Null(GridManager.instance.doomsdayWave.connections[0].link);
+        Assert.False(ConnectionManager.instance.placingConnections);
+    }
+
     [Theory]
     [InlineData(4, "Summer ORANGE")]
     [InlineData(3, "Composer RED+YELLOW")]

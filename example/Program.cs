@@ -241,13 +241,13 @@ public static class Program
         var machine = Add<T>(name, parent);
         machine.machineType = MachineType.Signal;
         machine.cost = cost;
-        machine.connections = Enumerable.Range(0, inputs + outputs).Select(i => i < inputs ?
-            new Connection(ConnectionType.INPUT, ConnectionPriority.PRIMARY, Direction.WEST, new IntVector2(), machine) :
-            new Connection(ConnectionType.OUTPUT, ConnectionPriority.PRIMARY, Direction.EAST, new IntVector2(), machine)).ToArray();
+        machine.connections = Enumerable.Range(0, inputs + outputs).Select(i => new Connection(i < inputs ? ConnectionType.INPUT : ConnectionType.OUTPUT,
+            ConnectionPriority.PRIMARY, i < inputs ? Direction.WEST : Direction.EAST, new IntVector2(), machine)).ToArray();
         machine.gameObject.AddComponent<Image>().sprite = new Sprite { name = name };
-        if (machine is BaseSignalMachine)
+        var signalMachine = machine as BaseSignalMachine;
+        if (signalMachine != null)
         {
-            ((BaseSignalMachine)(MachineBase)machine).powerCost = powerCost;
+            signalMachine.powerCost = powerCost;
         }
         return machine;
     }

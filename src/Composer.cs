@@ -12,8 +12,9 @@ public class Composer : BaseSignalMachine
         // With one or no input connections the previous signal is left unchanged.
         if (conns.Length > 1)
         {
-            // Unlinked connections are skipped, so the average only counts linked inputs.
-            var signals = conns.Where(conn => conn.link != null).Select(conn => ((BaseSignalMachine)conn.link.owner).signal).ToArray();
+            // Unlinked connections and null signals are skipped, so the average only counts inputs
+            // that carry a signal.
+            var signals = conns.Where(conn => conn.link != null).Select(conn => ((BaseSignalMachine)conn.link.owner).signal).Where(sig => sig != null).ToArray();
             this.signal = Signal.ComposeSignal(signals);
         }
     }
@@ -22,6 +23,12 @@ public class Composer : BaseSignalMachine
     {
         GridManager.onPlacement += Process;
         ConnectionManager.onConnection += Process;
+    }
+
+    void OnDestroy()
+    {
+        GridManager.onPlacement -= Process;
+        ConnectionManager.onConnection -= Process;
     }
 
     void Update()

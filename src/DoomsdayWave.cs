@@ -13,8 +13,8 @@ public class DoomsdayWave : BaseSignalMachine
         var conn = GetInputConnections()[0];
         if (conn.link != null) {
             var sig = ((BaseSignalMachine)conn.link.owner).signal;
-            // INVALID or empty signals are ignored, so the previous valid signal stays.
-            if (sig.Shape.Length > 0 && sig.Shape[0] != SignalShape.INVALID) {
+            // Null, INVALID or empty signals are ignored, so the previous valid signal stays.
+            if (sig != null && sig.Shape.Length > 0 && sig.Shape[0] != SignalShape.INVALID) {
                 this.signal = sig;
             }
         }
@@ -28,6 +28,12 @@ public class DoomsdayWave : BaseSignalMachine
         // Each wave gets its own new target when it starts.
         target = DoomsdayTarget.newTarget();
    }
+
+    void OnDestroy()
+    {
+        GridManager.onPlacement -= Process;
+        ConnectionManager.onConnection -= Process;
+    }
 
     void Update()
     {

@@ -189,10 +189,11 @@ public class GridManager : MonoBehaviour {
         var slots = new List<Slot>();
 
         // calc min and max, clamp to grid size
-        int minX = position.x - wirePlacementRange / 2, maxX = position.x + wirePlacementRange / 2;
+        // max is one past the last slot in reach, so the reach is the same both ways
+        int minX = position.x - wirePlacementRange / 2, maxX = position.x + wirePlacementRange / 2 + 1;
         minX = Mathf.Clamp(minX, 0, gridSlots.GetLength(0));
         maxX = Mathf.Clamp(maxX, 0, gridSlots.GetLength(0));
-        int minY = position.y - wirePlacementRange / 2, maxY = position.y + wirePlacementRange / 2; ;
+        int minY = position.y - wirePlacementRange / 2, maxY = position.y + wirePlacementRange / 2 + 1; ;
         minY = Mathf.Clamp(minY, 0, gridSlots.GetLength(1));
         maxY = Mathf.Clamp(maxY, 0, gridSlots.GetLength(1));
 
@@ -200,7 +201,8 @@ public class GridManager : MonoBehaviour {
         {
             for (int j = minY; j < maxY; j++)
             {
-                if (gridSlots[i, j].placedMachine != null)
+                // the doomsday slot fills every row of the last column, so it is added once
+                if (gridSlots[i, j].placedMachine != null && !slots.Contains(gridSlots[i, j]))
                 {
                     slots.Add(gridSlots[i, j]);
                 }

@@ -19,6 +19,7 @@ public class PowerManager : MonoBehaviour {
     void OnDestroy()
     {
         instance = null;
+        GridManager.onPlacement -= OnPlacement;
     }
 
     /// <summary>

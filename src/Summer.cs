@@ -12,7 +12,8 @@ public class Summer : BaseSignalMachine
         // Fewer than two input connections clears the output to INVALID, unlike Composer.
         if (conns.Length > 1)
         {
-            var signals = conns.Where(conn => conn.link != null).Select(conn => ((BaseSignalMachine)conn.link.owner).signal).ToArray();
+            // Unlinked connections and null signals are skipped.
+            var signals = conns.Where(conn => conn.link != null).Select(conn => ((BaseSignalMachine)conn.link.owner).signal).Where(sig => sig != null).ToArray();
             this.signal = Signal.SumSignal(signals);
         } else {
             this.signal = new Signal(SignalShape.INVALID);
@@ -23,6 +24,12 @@ public class Summer : BaseSignalMachine
     {
         GridManager.onPlacement += Process;
         ConnectionManager.onConnection += Process;
+    }
+
+    void OnDestroy()
+    {
+        GridManager.onPlacement -= Process;
+        ConnectionManager.onConnection -= Process;
     }
 
     void Update()

@@ -81,7 +81,9 @@ public class JobTests
         Assert.DoesNotContain("machine 1,1", screen);
         Assert.EndsWith("open \n", Play("click 10 0"));
         Chain(4);
+        int handlers = ConnectionManager.onConnection.GetInvocationList().Length;
         screen = Play("click 7 0", "press Refund");
+        Assert.Equal(handlers - 1, ConnectionManager.onConnection.GetInvocationList().Length);
         Assert.Contains("hud 6 | 800 |", screen);
         Assert.DoesNotContain("machine 7,0", screen);
         Assert.DoesNotContain("wire", screen);
@@ -91,7 +93,7 @@ public class JobTests
     public void WiringLinksAnOutputToAnInput()
     {
         var screen = NewGame("store signal 0", "click 6 0", "store signal 4", "click 7 0", "click 6 0", "press Connect");
-        Assert.Contains("indicators 10", screen);
+        Assert.Contains("indicators 6", screen);
         Assert.Contains("indicators 0", Play("click 5 5"));
         Assert.False(ConnectionManager.instance.placingConnections);
         screen = Play("click 6 0", "press Connect", "click 7 0");
@@ -157,11 +159,14 @@ public class JobTests
     [Fact]
     public void MenusPauseRestartAndLeave()
     {
-        Assert.EndsWith("open PauseMenu\n", NewGame("store power 0", "click 0 0", "key Escape"));
+        NewGame();
+        int handlers = GridManager.onPlacement.GetInvocationList().Length;
+        Assert.EndsWith("open PauseMenu\n", Play("store power 0", "click 0 0", "store signal 3", "click 5 5", "key Escape"));
         Assert.EndsWith("open \n", Play("key Escape"));
         var screen = Play("key Escape", "press Restart");
         Assert.StartsWith("scene Level\nhud 0 | 1000 | 3 |", screen);
         Assert.DoesNotContain("machine 0,0", screen);
+        Assert.Equal(handlers, GridManager.onPlacement.GetInvocationList().Length);
         Assert.Equal("scene Menu\n", Play("key Escape", "press Menu"));
         Assert.Equal("cannot carry out: click 0 0\n", Play("click 0 0"));
         Play("press Quit");

@@ -31,9 +31,9 @@ public class RuleTests
         Assert.Equal(4, composed.Frequency);
     }
 
-    static Connection Conn(ConnectionType type, Signal signal = null)
+    static Connection Conn(ConnectionType type, Signal signal = null, MachineBase owner = null)
     {
-        return new Connection(type, ConnectionPriority.PRIMARY, Direction.EAST, new IntVector2(), new Generator { signal = signal });
+        return new Connection(type, ConnectionPriority.PRIMARY, Direction.EAST, new IntVector2(), owner ?? new Generator { signal = signal });
     }
 
     [Fact]
@@ -68,6 +68,27 @@ public class RuleTests
         Assert.Null(output.link);
         Assert.Null(((BaseSignalMachine)output.owner).signal);
         Assert.NotNull(((BaseSignalMachine)input.owner).signal);
+    }
+
+    [Fact]
+    public void ProcessPassesOverAnUpstreamSignalThatUnlinkingItsOtherOutputCleared()
+    {
+        var source = new Generator { signal = Sig(0, SignalShape.RED) };
+        var wave = new DoomsdayWave { signal = Sig(0, SignalShape.BLUE) };
+        var machines = new BaseSignalMachine[] { wave, new Summer(), new Composer() };
+        foreach (var machine in machines)
+        {
+            machine.connections = new[] { Conn(ConnectionType.INPUT), Conn(ConnectionType.INPUT) };
+            Conn(ConnectionType.OUTPUT, owner: source).Link(machine.connections[0]);
+        }
+        var other = Conn(ConnectionType.OUTPUT, owner: source);
+        other.Link(Conn(ConnectionType.INPUT));
+        Connection.Unlink(other);
+        foreach (var machine in machines)
+        {
+            machine.Process();
+        }
+        Assert.Equal(SignalShape.BLUE, wave.signal.Shape[0]);
     }
 
     [Fact]

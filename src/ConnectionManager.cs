@@ -14,7 +14,7 @@ public class ConnectionManager : MonoBehaviour {
     public static Action onConnection = () => { };
 
     bool m_placingConnections = false;
-    public bool placingConnections { get { return m_placingConnections; } private set { m_placingConnections = value; ; } }
+    public bool placingConnections { get { return m_placingConnections; } private set { m_placingConnections = value; } }
 
     public GameObject slotOverlay;
     public LineRenderer connectionLineRendPrefab;

@@ -22,7 +22,7 @@ public class DoomsdayTarget
         // Starts at index 1, so the first value in SignalShape's declared order is never picked. A
         // BLACK pick rerolls. The frequency falls in 400 to 599.
         SignalShape randomShape = (SignalShape)allShapes.GetValue(rand.Next(1, allShapes.Length));
-        float randomFreq = (float)rand.Next(400, 600);
+        float randomFreq = rand.Next(400, 600);
 
         if (randomShape == SignalShape.BLACK)
             return newTarget();

@@ -193,7 +193,7 @@ public class GridManager : MonoBehaviour {
         int minX = position.x - wirePlacementRange / 2, maxX = position.x + wirePlacementRange / 2 + 1;
         minX = Mathf.Clamp(minX, 0, gridSlots.GetLength(0));
         maxX = Mathf.Clamp(maxX, 0, gridSlots.GetLength(0));
-        int minY = position.y - wirePlacementRange / 2, maxY = position.y + wirePlacementRange / 2 + 1; ;
+        int minY = position.y - wirePlacementRange / 2, maxY = position.y + wirePlacementRange / 2 + 1;
         minY = Mathf.Clamp(minY, 0, gridSlots.GetLength(1));
         maxY = Mathf.Clamp(maxY, 0, gridSlots.GetLength(1));
 

@@ -42,7 +42,7 @@ public class Connection
     /// </summary>
     public static void Unlink(Connection link)
     {
-        var link2 = link.link;
+        var otherEnd = link.link;
         if (link != null)
         {
             // this was added to fix splitting being funked
@@ -52,14 +52,14 @@ public class Connection
             }
             link.link = null;
         }
-        if (link2 != null)
+        if (otherEnd != null)
         {
             // this was added to fix splitting being funked
-            if (link2.type == ConnectionType.OUTPUT)
+            if (otherEnd.type == ConnectionType.OUTPUT)
             {
-                ((BaseSignalMachine)link2.owner).signal = null;
+                ((BaseSignalMachine)otherEnd.owner).signal = null;
             }
-            link2.link = null;
+            otherEnd.link = null;
         }
     }
 
